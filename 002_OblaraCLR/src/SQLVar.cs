@@ -1,0 +1,163 @@
+using System;
+
+namespace Oblara.CLR
+{
+    /// <summary>
+    /// Holds one named column value as text. IsNull is tracked separately, so empty text and SQL
+    /// NULL stay distinct.
+    /// </summary>
+    public class SQLVar : IDisposable
+    {
+        private string m_name;
+        private string m_value;
+        private bool m_isNull;
+
+        /// <summary>
+        /// Strings are immutable, so the copy is unaffected by later changes to the source. A null
+        /// source throws.
+        /// </summary>
+        public SQLVar(SQLVar copy)
+        {
+            m_name = copy.m_name;
+            m_value = copy.m_value;
+            m_isNull = copy.m_isNull;
+        }
+
+        /// <summary>
+        /// Only the exact, case-sensitive text NULL marks the value as null; "null" stays ordinary
+        /// text.
+        /// </summary>
+        public SQLVar(string name, string value)
+        {
+            m_name = name;
+            m_value = value;
+            if (value == "NULL") { m_isNull = true; }
+            else { m_isNull = false; }
+        }
+
+        /// <summary>
+        /// Named, but null and with empty text.
+        /// </summary>
+        public SQLVar(string name)
+        {
+            m_name = name;
+            m_value = "";
+            m_isNull = true;
+        }
+
+        public SQLVar()
+        {
+            m_name = "";
+            m_value = "";
+            m_isNull = true;
+        }
+
+        #region Public properies
+        // -----------------------------
+        // Property Name
+        // -----------------------------
+        public string Name
+        {
+            get { return m_name; }
+            set { m_name = value; }
+        }
+
+        // -----------------------------
+        // Property StrValue
+        // -----------------------------
+        public string StrValue
+        {
+            get { return m_value; }
+            // Assigning NULL stores empty text and sets IsNull. Any other text, even empty, clears
+            // IsNull.
+            set
+            {
+                if (value == "NULL")
+                {
+                    m_isNull = true;
+                    m_value = "";
+                }
+                else
+                {
+                    m_isNull = false;
+                    m_value = value;
+                }
+            }
+        }
+        /// <summary>
+        /// Booleans are stored as "1" and "0".
+        /// </summary>
+        public void setValue(bool value)
+        {
+            if (value == true) { m_value = "1"; }
+            else { m_value = "0"; }
+            m_isNull = false;
+        }
+        /// <summary>
+        /// ToString follows the current culture, so 1.5 may be stored as "1,5".
+        /// </summary>
+        public void setValue(Double value)
+        {
+            m_value = value.ToString();
+            m_isNull = false;
+        }
+        public void setValue(long value)
+        {
+            m_value = value.ToString();
+            m_isNull = false;
+        }
+        public void setValue(int value)
+        {
+            m_value = value.ToString();
+            m_isNull = false;
+        }
+
+        // -----------------------------
+        // Property IsNull
+        // -----------------------------
+        public bool IsNull
+        {
+            get { return m_isNull; }
+            set
+            {
+                // Setting true also drops the text. Setting false keeps whatever text is stored,
+                // which is empty after a null.
+                if (value == true)
+                {
+                    m_value = "";
+                }
+                m_isNull = value;
+            }
+        }
+
+        #endregion
+
+
+        #region Destructor
+        private void releaseResources()
+        {
+        }
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                releaseResources();
+            }
+        }
+
+        public new void Dispose()
+        {
+            Dispose(true);
+
+            // Don't call finalizer:
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+
+    }
+}
