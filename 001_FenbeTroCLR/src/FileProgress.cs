@@ -6,7 +6,7 @@ namespace FenbeTro.CLR {
     /// Simple user control displaying download progress labels
     /// and a progress bar.
     /// </summary>
-    class FileProgress : UserControl {
+    public class FileProgress : UserControl {
 
         /// <summary>
         /// Labels

@@ -51,5 +51,19 @@ namespace FenbeTro.CLR {
             return m_order;
          }
       }
+
+      /// <summary>
+      /// Compares two ListViewItems by the text of column SortColumn; None leaves them equal.
+      /// </summary>
+      public int Compare(object x, object y) {
+         int result = string.Compare(((ListViewItem)x).SubItems[m_columnToSort].Text, ((ListViewItem)y).SubItems[m_columnToSort].Text);
+         if (m_order == SortOrder.Ascending) {
+            return result;
+         }
+         if (m_order == SortOrder.Descending) {
+            return -result;
+         }
+         return 0;
+      }
    }
 }

@@ -131,5 +131,16 @@ namespace FenbeTro.CLR {
             str += eta.ToString() + " seconds";
             return str;
         }
+
+        /// <summary>
+        /// The span in etaToText's words, with the days in front when there are any.
+        /// </summary>
+        public static string timeToText(TimeSpan span) {
+
+            string rest = etaToText((UInt64)(span.TotalSeconds - span.Days * 86400));
+            if (span.Days > 0)
+                return span.Days.ToString() + " days and " + rest;
+            return rest;
+        }
     }
 }

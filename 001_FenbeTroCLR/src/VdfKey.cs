@@ -115,6 +115,18 @@ namespace FenbeTro.CLR
       get { return m_subKeys; }
     }
 
+    /// <summary>
+    /// Reads the file into this key.
+    /// </summary>
+    public void load(string path)
+    {
+      int lineNum = 0;
+      using (StreamReader stream = new StreamReader(path))
+      {
+        load(stream, ref lineNum);
+      }
+    }
+
     #endregion
 
     #region Public IEnumerable overrides
