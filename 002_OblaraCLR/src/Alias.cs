@@ -63,6 +63,11 @@ namespace Oblara.CLR
         }
         #endregion
 
+        public void Delete()
+        {
+            SQLManager.Instance.execCommand("DELETE FROM aliases WHERE SteamID=@SteamID AND Name=@Name;", new SQLVar("SteamID", m_steamID), new SQLVar("Name", m_name));
+        }
+
         #region member access
         /// <summary>
         /// Callers pass the term already lowered and uppercased, and matching is ordinal. An empty

@@ -88,6 +88,34 @@ namespace Oblara.CLR
         }
 
         /// <summary>
+        /// Aliases is the number of aliases, MostUsed the name used most often, LastUsed the name
+        /// used last and LastConnected when that was.
+        /// </summary>
+        public void updateStats()
+        {
+            int most = -1;
+            m_mostUsed = "";
+            m_lastUsed = "";
+            m_lastConnected = "";
+            foreach (Alias alias in m_list)
+            {
+                int used = 0;
+                int.TryParse(alias.UsedNum, out used);
+                if (used > most)
+                {
+                    most = used;
+                    m_mostUsed = alias.Name;
+                }
+                if (string.CompareOrdinal(alias.LastUsed, m_lastConnected) > 0)
+                {
+                    m_lastConnected = alias.LastUsed;
+                    m_lastUsed = alias.Name;
+                }
+            }
+            m_aliases = m_list.Count.ToString();
+        }
+
+        /// <summary>
         /// Changing the list while enumerating it throws.
         /// </summary>
         public virtual IEnumerator<Alias> GetEnumerator()

@@ -79,6 +79,11 @@ namespace Oblara.CLR
             if (m_lcInfo.Contains(lcSearch)) { return true; }
             return false;
         }
+
+        public void Delete()
+        {
+            SQLManager.Instance.execCommand("DELETE FROM blacklist WHERE SteamID=@SteamID AND Date=@Date;", new SQLVar("SteamID", m_steamID), new SQLVar("Date", m_date));
+        }
         #endregion
 
         #region Public members

@@ -39,7 +39,7 @@ namespace Oblara.CLR
 
             UInt64 size = (UInt64)fInfo.Length;
             m_size = size;
-            m_sizeStr = StrUtil.sizeToText(size, StrUtil.ByteSize.KILOBYTE);
+            m_sizeStr = StrUtil.sizeToText(size, StrUtil.ByteSize.KByte);
 
             DateTime lastModified = fInfo.LastWriteTime;
             // Windows file time: 100-ns ticks since 1601 in UTC, converted from the local write
@@ -55,7 +55,7 @@ namespace Oblara.CLR
             m_name = "";
             m_path = "";
             m_size = 0;
-            m_sizeStr = StrUtil.sizeToText(0, StrUtil.ByteSize.KILOBYTE);
+            m_sizeStr = StrUtil.sizeToText(0, StrUtil.ByteSize.KByte);
             m_time = 0;
             CRC32 = 0;
         }
@@ -103,7 +103,7 @@ namespace Oblara.CLR
                 m_size = value;
 
                 // The size text is rebuilt on every set, so SizeStr never lags Size.
-                m_sizeStr = StrUtil.sizeToText(value, StrUtil.ByteSize.KILOBYTE);
+                m_sizeStr = StrUtil.sizeToText(value, StrUtil.ByteSize.KByte);
             }
         }
 

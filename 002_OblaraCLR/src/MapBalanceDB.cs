@@ -130,6 +130,13 @@ namespace Oblara.CLR
 
         List<MapBalanceSession> m_sessions;
 
+        public MapBalanceMap(string name)
+        {
+            m_name = name;
+            m_lastPlayedStr = "";
+            m_sessions = new List<MapBalanceSession>();
+        }
+
         private void m_uninit()
         {
             m_sessions.Clear();

@@ -228,6 +228,39 @@ namespace Oblara.CLR
             }
         }
 
+        /// <summary>
+        /// Writes this overview's map_overviews row.
+        /// </summary>
+        protected void m_saveToDB()
+        {
+            SQLVar custom = new SQLVar("Custom");
+            custom.setValue(m_custom);
+
+            List<SQLVar> toSet = new List<SQLVar>();
+            toSet.Add(new SQLVar("Filename", m_filename));
+            toSet.Add(custom);
+
+            SQLManager.Instance.execInsertOrUpdateCommand("map_overviews", new SQLVar("Name", m_name), toSet);
+        }
+
+        /// <summary>
+        /// Uploads the image as a JPEG to where deleteCustom deletes it.
+        /// </summary>
+        protected void m_uploadFile()
+        {
+            MemoryStream jpeg = new MemoryStream();
+            m_image.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+
+            SimpleFTP ftp = new SimpleFTP();
+
+            ftp.Address  = "ftp.mapoverviews.example";
+            ftp.Port     = 21;
+            ftp.Username = "overviews-user";
+            ftp.Password = "<FTP_PASSWORD>";
+
+            ftp.uploadFile(jpeg.ToArray(), "/oblara/overviews/", m_filename);
+        }
+
         protected void m_downloadFile()
         {
             if (m_custom)

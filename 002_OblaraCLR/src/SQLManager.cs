@@ -1,6 +1,7 @@
 using System;
 using Oblara.CLR;
 using FenbeTro.CLR;
+using MySqlConnector;
 
 namespace Oblara.CLR
 {
@@ -53,18 +54,18 @@ namespace Oblara.CLR
         string m_pass;
 
         /// <summary>
-        /// Native mysqlpp Connection, cast back to its type at each use.
+        /// The connection to database oblara; null until the first reConnect.
         /// </summary>
-        unsafe void* m_connection;
+        MySqlConnection m_connection;
 
-        public unsafe bool Connected
+        public bool Connected
         {
             get
             {
                 // The lock object is disposed when the block exits, including on return.
                 using (MutexLock lck = new MutexLock(m_mutex))
                 {
-                    return Module1.tq(((global::mysqlpp.Connection*)m_connection));
+                    return m_connection != null && m_connection.State == System.Data.ConnectionState.Open;
                 }
             }
         }

@@ -111,6 +111,17 @@ namespace Oblara.CLR
             m_value = value.ToString();
             m_isNull = false;
         }
+        /// <summary>
+        /// A null value leaves the target as it was.
+        /// </summary>
+        public void getValue(ref int value)
+        {
+            if (!m_isNull) { value = int.Parse(m_value, System.Globalization.CultureInfo.InvariantCulture); }
+        }
+        public void getValue(ref bool value)
+        {
+            if (!m_isNull) { value = m_value == "1"; }
+        }
 
         // -----------------------------
         // Property IsNull

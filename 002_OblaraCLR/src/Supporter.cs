@@ -131,6 +131,26 @@ namespace Oblara.CLR
         }
         #endregion
 
+        #region Loading
+        public static List<Supporter> LoadSupporters()
+        {
+            List<Supporter> supporters = new List<Supporter>();
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM supporters;"))
+                supporters.Add(new Supporter(row));
+            return supporters;
+        }
+
+        /// <summary>
+        /// The supporter with that SteamID, or a new one holding only the ID when there is none.
+        /// </summary>
+        public static Supporter GetSupporter(string steamID)
+        {
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM supporters WHERE SteamID=@SteamID;", new SQLVar("SteamID", steamID)))
+                return new Supporter(row);
+            return new Supporter(steamID);
+        }
+        #endregion
+
         #region Search
         /// <summary>
         /// Cased fields are tested against the matching term. Expiry is compared raw with the
