@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using Oblara.CLR;
 
+// The tests share SQLManager's one connection, and some run inside a transaction on it.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

@@ -12,6 +12,22 @@ namespace Oblara.CLR
         Dictionary<string, bool> m_rights;
         #endregion
 
+        #region Constructors
+        /// <summary>
+        /// From an admins row: Login, Password, and each other column a right ("1" grants it).
+        /// </summary>
+        public Admin(SQLRow row)
+        {
+            m_rights = new Dictionary<string, bool>();
+            foreach (KeyValuePair<string, SQLVar> pair in row)
+            {
+                if (pair.Key == "Login") { m_username = pair.Value.StrValue; }
+                else if (pair.Key == "Password") { m_password = pair.Value.StrValue; }
+                else { m_rights[pair.Key] = pair.Value.StrValue == "1"; }
+            }
+        }
+        #endregion
+
         #region Destructor
         /// <summary> 
         /// Clean up any resources being used.

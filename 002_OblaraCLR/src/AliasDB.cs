@@ -39,6 +39,51 @@ namespace Oblara.CLR
 
         #region Public methods
         /// <summary>
+        /// Groups the aliases by SteamID, one AliasStats each.
+        /// </summary>
+        public virtual void load()
+        {
+            m_status = "Loading Aliases from DB";
+            m_compleation = 0;
+            m_aliases.Clear();
+            m_totalAliases = 0;
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM aliases;"))
+            {
+                Alias alias = new Alias(row["SteamID"].StrValue, row["Name"].StrValue, row["LastUsed"].StrValue, row["UsedNum"].StrValue, row["Address"].StrValue);
+                AliasStats stats;
+                if (!m_aliases.TryGetValue(alias.SteamID, out stats))
+                {
+                    stats = new AliasStats();
+                    stats.SteamID = alias.SteamID;
+                    m_aliases.Add(alias.SteamID, stats);
+                }
+                stats.AliasList.Add(alias);
+                m_totalAliases++;
+            }
+            foreach (AliasStats stats in m_aliases.Values)
+            {
+                stats.updateStats();
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
+
+        /// <summary>
+        /// The players whose SteamID or any alias matches the text.
+        /// </summary>
+        public List<AliasStats> search(string text)
+        {
+            string lcSearch = text.ToLower();
+            string ucSearch = text.ToUpper();
+            List<AliasStats> results = new List<AliasStats>();
+            foreach (AliasStats stats in m_aliases.Values)
+            {
+                if (stats.search(lcSearch, ucSearch)) { results.Add(stats); }
+            }
+            return results;
+        }
+
+        /// <summary>
         /// An unknown ID yields a fresh, empty AliasStats that is not stored, so changes to it are
         /// lost. Lookup is case-sensitive, and a null ID throws.
         /// </summary>

@@ -6,7 +6,7 @@ namespace Oblara.CLR
     /// <summary>
     /// In-memory blacklist with search and load progress.
     /// </summary>
-    public class BlacklistDB : IDisposable
+    public class BlacklistDB : GenericDB, IDisposable
     {
         #region Contstructors
         public BlacklistDB()
@@ -41,6 +41,26 @@ namespace Oblara.CLR
         #endregion
 		
         #region Public methods
+        public virtual void load()
+        {
+            m_status = "Loading Blacklist from DB";
+            m_compleation = 0;
+            m_list.Clear();
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM blacklist;"))
+            {
+                BlacklistedPlayer player = new BlacklistedPlayer();
+                player.SteamID = row["SteamID"].StrValue;
+                player.Name = row["Name"].StrValue;
+                player.Reason = row["Reason"].StrValue;
+                player.Admin = row["Admin"].StrValue;
+                player.Info = row["Info"].StrValue;
+                player.DateStr = row["Date"].StrValue;
+                m_list.Add(player);
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
+
         public void Delete(BlacklistedPlayer player)
         {
             // The entry leaves the list before its own Delete runs.

@@ -28,6 +28,27 @@ namespace Oblara.CLR
             m_address = "";
             m_alive = false;
         }
+
+        /// <summary>
+        /// A gadget_players row; Team and Group hold the enum names.
+        /// </summary>
+        public GadgetPlayer(SQLRow row) : this()
+        {
+            row["ID"].getValue(ref m_id);
+            m_steamID = row["SteamID"].StrValue;
+            m_name = row["Name"].StrValue;
+            row["Score"].getValue(ref m_score);
+            row["Kills"].getValue(ref m_kills);
+            row["Deaths"].getValue(ref m_deaths);
+            m_connectionTime = row["ConnectionTime"].StrValue;
+            m_connectionTimeSpan = getTimeSpan(m_connectionTime);
+            m_clan = row["Clan"].StrValue;
+            Enum.TryParse(row["Team"].StrValue, out m_team);
+            Enum.TryParse(row["Group"].StrValue, out m_group);
+            m_time = row["Time"].StrValue;
+            m_address = row["Address"].StrValue;
+            row["Alive"].getValue(ref m_alive);
+        }
         #endregion
 		
 		#region Destructor
@@ -386,6 +407,35 @@ namespace Oblara.CLR
         public List<GadgetPlayer> Players
         {
             get { return m_players; }
+        }
+        #endregion
+
+        #region Loading
+        /// <summary>
+        /// Reads the gadget row and its players; the spans count from now.
+        /// </summary>
+        public void load()
+        {
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM gadget;"))
+            {
+                row["Online"].getValue(ref m_online);
+                m_serverStart = row["ServerStart"].StrValue;
+                m_serverStartSpan = getTimeSpan(m_serverStart);
+                m_map = row["Map"].StrValue;
+                m_mapStart = row["MapStart"].StrValue;
+                m_mapStartSpan = getTimeSpan(m_mapStart);
+                m_nextMap = row["NextMap"].StrValue;
+                row["Terrorist_Score"].getValue(ref m_terrorist_Score);
+                row["CounterTerrorist_Score"].getValue(ref m_counterTerrorist_Score);
+                row["Secure"].getValue(ref m_secure);
+                row["PasswordProtected"].getValue(ref m_passwordProtected);
+                m_lastUpdated = row["LastUpdated"].StrValue;
+            }
+            m_players.Clear();
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM gadget_players;"))
+            {
+                m_players.Add(new GadgetPlayer(row));
+            }
         }
         #endregion
 

@@ -12,5 +12,10 @@ namespace Oblara.CLR
         string Status { get; }
 
         int LoadCompleation { get; }
+
+        /// <summary>
+        /// Fills the collection from the database, reporting Status and LoadCompleation.
+        /// </summary>
+        void load();
     }
 }

@@ -20,6 +20,19 @@ namespace Oblara.CLR
         private int m_ctWins;
         private int m_players;
 
+        /// <summary>
+        /// A session from a mapbalance row.
+        /// </summary>
+        public MapBalanceSession(SQLRow row)
+        {
+            m_map = row["Map"].StrValue;
+            m_dateStr = row["Date"].StrValue;
+            m_date = Convert.ToDateTime(m_dateStr, System.Globalization.CultureInfo.InvariantCulture);
+            row["TWins"].getValue(ref m_tWins);
+            row["CTWins"].getValue(ref m_ctWins);
+            row["Players"].getValue(ref m_players);
+        }
+
         private void m_uninit()
         {
         }
@@ -140,6 +153,26 @@ namespace Oblara.CLR
         private void m_uninit()
         {
             m_sessions.Clear();
+        }
+
+        /// <summary>
+        /// Adds the session to the totals, the win percentages and the last played date.
+        /// </summary>
+        public void addSession(MapBalanceSession session)
+        {
+            m_sessions.Add(session);
+            m_tWins += session.TWins;
+            m_ctWins += session.CTWins;
+            int rounds = m_tWins + m_ctWins;
+            m_tWinPro = rounds > 0 ? (int)Math.Round(100.0 * m_tWins / rounds) : 0;
+            m_ctWinPro = rounds > 0 ? 100 - m_tWinPro : 0;
+            m_tWinStr = m_ctWinStr = m_tWinProStr = m_ctWinProStr = null;
+
+            if (m_lastPlayed == null || (DateTime)session.Date > (DateTime)m_lastPlayed)
+            {
+                m_lastPlayed = session.Date;
+                m_lastPlayedStr = session.DateStr;
+            }
         }
 
         //////////////////////////////////////
@@ -334,6 +367,22 @@ namespace Oblara.CLR
         /// Case-sensitive ordinal substring match on the key, so the text must be in the keys'
         /// casing. An empty string matches every map.
         /// </summary>
+        public virtual void load()
+        {
+            m_status = "Loading Map Balance from DB";
+            m_compleation = 0;
+            m_maps.Clear();
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM mapbalance;"))
+            {
+                MapBalanceSession session = new MapBalanceSession(row);
+                MapBalanceMap map = getMap(session.Map);
+                m_maps[session.Map] = map;
+                map.addSession(session);
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
+
         public List<MapBalanceMap> search(string text)
         {
             List<MapBalanceMap> matches = new List<MapBalanceMap>();

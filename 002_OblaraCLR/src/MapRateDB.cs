@@ -41,6 +41,71 @@ namespace Oblara.CLR
             return m_maps[mapName];
         }
 
+        /// <summary>
+        /// Loads the maps, then each rating into its map's raters, and recalculates each map.
+        /// </summary>
+        public virtual void load()
+        {
+            m_status = "Loading Maps from DB";
+            m_compleation = 0;
+            m_maps.Clear();
+            m_ratersLoaded = 0;
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM maps;"))
+            {
+                RatedMap map = new RatedMap();
+                map.Name = row["Name"].StrValue;
+                map.Plays = row["Plays"].StrValue;
+                map.LastPlay = row["LastPlay"].StrValue;
+                map.LastRated = row["LastRated"].StrValue;
+                map.Ignore = row["Ignore"].StrValue == "1";
+                map.Christmas = row["Christmas"].StrValue == "1";
+                map.Halloween = row["Halloween"].StrValue == "1";
+                m_maps[map.Name] = map;
+            }
+
+            m_status = "Loading Map Raters from DB";
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM maprates;"))
+            {
+                MapRater rater = new MapRater();
+                rater.Map = row["Map"].StrValue;
+                rater.SteamID = row["SteamID"].StrValue;
+                rater.Name = row["Name"].StrValue;
+                rater.Rate = row["Rate"].StrValue;
+                rater.Date = row["Date"].StrValue;
+                RatedMap map;
+                if (m_maps.TryGetValue(rater.Map, out map))
+                {
+                    map.Raters.Add(rater);
+                    m_ratersLoaded++;
+                }
+            }
+
+            foreach (RatedMap map in m_maps.Values)
+            {
+                map.reCalculate();
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
+
+        /// <summary>
+        /// The maps whose name, dates or any rater match the text.
+        /// </summary>
+        public List<RatedMap> search(string text)
+        {
+            string lcSearch = text.ToLower();
+            string ucSearch = text.ToUpper();
+            List<RatedMap> results = new List<RatedMap>();
+            foreach (RatedMap map in m_maps.Values)
+            {
+                if (map.search(lcSearch, ucSearch))
+                {
+                    results.Add(map);
+                }
+            }
+            return results;
+        }
+
         #region IGenericDB
 
         public virtual string Status

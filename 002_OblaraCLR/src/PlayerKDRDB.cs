@@ -190,6 +190,31 @@ namespace Oblara.CLR
             return result;
         }
 
+        /// <summary>
+        /// One PlayerKDR per playerkdr row; a player without deaths has kills as the ratio.
+        /// </summary>
+        public virtual void load()
+        {
+            m_status = "Loading Player KDR from DB";
+            m_compleation = 0;
+            m_list.Clear();
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM playerkdr;"))
+            {
+                PlayerKDR player = new PlayerKDR();
+                player.SteamID = row["SteamID"].StrValue;
+                player.Name = row["Name"].StrValue;
+                int kills = 0, deaths = 0;
+                row["Kills"].getValue(ref kills);
+                row["Deaths"].getValue(ref deaths);
+                player.Kills = kills;
+                player.Deaths = deaths;
+                player.KDR = deaths > 0 ? (double)kills / deaths : kills;
+                m_list.Add(player);
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
+
         public int PlayersLoaded
         {
             get

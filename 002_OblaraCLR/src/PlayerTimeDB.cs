@@ -46,6 +46,33 @@ namespace Oblara.CLR
         {
             m_players.Clear();
         }
+
+        /// <summary>
+        /// The sessions that connected between From and To, each added to its player.
+        /// </summary>
+        public virtual void load()
+        {
+            m_status = "Loading Player Sessions from DB";
+            m_compleation = 0;
+            clear();
+            SQLVar from = new SQLVar("From", ((DateTime)m_from).ToString("yyyy-MM-dd HH:mm:ss"));
+            SQLVar to = new SQLVar("To", ((DateTime)m_to).ToString("yyyy-MM-dd HH:mm:ss"));
+            foreach (SQLRow row in SQLManager.Instance.execCommand("SELECT * FROM playersessions WHERE Connect BETWEEN @From AND @To;", from, to))
+            {
+                string steamID = row["SteamID"].StrValue;
+                PlayerTime player = getPlayer(steamID);
+                if (player == null)
+                {
+                    player = new PlayerTime();
+                    player.SteamID = steamID;
+                    m_players.Add(steamID, player);
+                }
+                player.Name = row["Name"].StrValue;
+                player.addSession(new PlayerSession(row));
+            }
+            m_status = "Loading Complete";
+            raiseLoadComplete();
+        }
         #endregion
 
         #region Search
@@ -276,6 +303,22 @@ namespace Oblara.CLR
             m_connect = "";
             m_disconnect = "";
             m_timeSec = 0;
+        }
+
+        /// <summary>
+        /// A playersessions row; its time runs from Connect to Disconnect.
+        /// </summary>
+        public PlayerSession(SQLRow row) : this()
+        {
+            Name = row["Name"].StrValue;
+            m_map = row["Map"].StrValue;
+            m_connect = row["Connect"].StrValue;
+            m_disconnect = row["Disconnect"].StrValue;
+            DateTime connect, disconnect;
+            if (DateTime.TryParse(m_connect, out connect) && DateTime.TryParse(m_disconnect, out disconnect))
+            {
+                m_timeSec = (int)(disconnect - connect).TotalSeconds;
+            }
         }
         #endregion
 
