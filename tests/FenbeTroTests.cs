@@ -143,14 +143,17 @@ namespace Tests
                 byte[] data = new byte[300000];
                 new Random(2).NextBytes(data);
                 server.Files["/maps/a.bsp"] = data;
-                string path = Path.GetTempFileName();
+                server.Files["/maps/b.bsp"] = Encoding.ASCII.GetBytes("second");
+                string a = Path.GetTempFileName(), b = Path.GetTempFileName();
                 Downloader downloader = new Downloader();
-                downloader.addDownload(new Uri(server.Url("/maps/a.bsp")), path);
-                ManualResetEvent done = new ManualResetEvent(false);
-                downloader.DownloadComplete += (s, d) => done.Set();
+                downloader.addDownload(new Uri(server.Url("/maps/a.bsp")), a);
+                downloader.addDownload(new Uri(server.Url("/maps/b.bsp")), b);
+                CountdownEvent done = new CountdownEvent(2);
+                downloader.DownloadComplete += (s, d) => done.Signal();
                 downloader.start();
-                Assert.True(done.WaitOne(20000));
-                Assert.Equal(data, File.ReadAllBytes(path));
+                Assert.True(done.Wait(20000));
+                Assert.Equal(data, File.ReadAllBytes(a));
+                Assert.Equal("second", File.ReadAllText(b));
                 Assert.Equal(100, downloader.TotalProgress);
             }
         }

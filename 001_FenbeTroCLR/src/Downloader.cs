@@ -90,7 +90,8 @@ namespace FenbeTro.CLR
                     m_current = m_downloadQue.Dequeue();
                     m_current.m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     downloadThread();
-                    m_current.m_socket = null;
+                    // downloadThread clears m_current once the file is complete.
+                    if (m_current != null) m_current.m_socket = null;
                 } while (m_downloadQue.Count != 0);
             }
         }
