@@ -32,3 +32,13 @@ DELETE FROM gadget_players;
 INSERT INTO gadget_players VALUES
   (1, 'STEAM_0:1:1001', 'Anna', 24, 20, 8, '2026-12-14 01:30:00', 'OB', 'Terrorist', 'VIP', '00:58:00', '127.0.0.1', 1),
   (2, 'STEAM_0:0:1002', 'Bertil', 10, 8, 12, '2026-12-14 02:05:00', 'OB', 'CounterTerrorist', 'Head_Admin', '00:25:00', '127.0.0.1', 0);
+-- The maps the map server offers (files in stubs/www/downloads/csgo/maps, sizes and CRC32 to match),
+-- the game's own maps, and MapManager at the version Program.cs passes.
+DELETE FROM mapmanagermaps;
+INSERT INTO mapmanagermaps VALUES
+  ('de_oblara', 40000, 4174976491),
+  ('aim_oblara', 25000, 401750303),
+  ('cs_oblara_xmas', 30000, 2310705939);
+REPLACE INTO originalmaps VALUES ('de_dust2'), ('de_inferno'), ('de_nuke'), ('cs_office');
+REPLACE INTO programs VALUES ('MapManager', 5.3, 'http://downloads.example/download/MapManagerSetup.exe');
+REPLACE INTO map_overviews VALUES ('de_dust2', 'de_dust2.jpg', 0), ('cs_office', 'cs_office.jpg', 1);

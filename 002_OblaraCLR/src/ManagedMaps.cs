@@ -192,6 +192,19 @@ namespace Oblara.CLR
             m_size = 0;
         }
 
+        /// <summary>
+        /// Adds each *.bsp file of the folder, keyed by map name, and its size to the total.
+        /// </summary>
+        public void load(string folder)
+        {
+            foreach (string path in Directory.GetFiles(folder, "*.bsp"))
+            {
+                ManagedMap map = new ManagedMap(path);
+                m_maps[map.Name] = map;
+                m_size += map.Size;
+            }
+        }
+
         public Dictionary<string,ManagedMap> Maps
         {
             get

@@ -29,10 +29,12 @@ namespace MapManager
         
         public MultiMapDownloader(List<ManagedMap> Maps, string InstallPath)
         {
+            // Created first: where font scaling resizes the form inside InitializeComponent (as
+            // under Mono), the Resize handler already lays out these rows.
+            m_fileProgress = new List<FileProgress>();
             InitializeComponent();
 
             m_downloader = new MultiDownloader();
-            m_fileProgress = new List<FileProgress>();
             m_speedSamples = new Queue<ulong>();
             m_newLog = new List<LogLine>();
 
