@@ -50,6 +50,16 @@ namespace Tests
         }
 
         [Fact]
+        public void MainWindowClosesFromItsCloseButton()
+        {
+            MainWindow window = ShownMainWindow("");
+            Button close = UI.Find<Button>(window, "CloseButton");
+            Assert.True(close.Right <= window.ClientSize.Width && close.Left >= 0);
+            close.PerformClick();
+            Assert.False(window.Visible);
+        }
+
+        [Fact]
         public void SelectorReturnsTheCheckedMapsAndShowsTheirSize()
         {
             List<ManagedMap> newMaps = new List<ManagedMap> { Map("de_a", 300 * 1024), Map("de_b", 450 * 1024) };

@@ -343,6 +343,16 @@ namespace FenbeTro.CLR
             }
         }
 
+        /// <summary>
+        /// Places the close button again once the form is scaled: where font scaling applies (as
+        /// under Mono), it moves the button after SizeChanged has placed it.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            BorderlessWindow_SizeChanged(this, e);
+            base.OnLoad(e);
+        }
+
         protected void BorderlessWindow_SizeChanged(object sender, EventArgs e)
         {
             CloseButton.Top = 2;
