@@ -212,14 +212,7 @@ namespace Oblara.CLR
 
                 #region delete file
 
-                SimpleFTP ftp = new SimpleFTP();
-
-                ftp.Address  = "ftp.mapoverviews.example";
-                ftp.Port     = 21;
-                ftp.Username = "overviews-user";
-                ftp.Password = "<FTP_PASSWORD>";
-
-                ftp.deleteFile("/oblara/overviews/", m_filename);
+                m_overviewFTP().deleteFile("/oblara/overviews/", m_filename);
 
                 #endregion
             }
@@ -251,6 +244,14 @@ namespace Oblara.CLR
             MemoryStream jpeg = new MemoryStream();
             m_image.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
 
+            m_overviewFTP().uploadFile(jpeg.ToArray(), "/oblara/overviews/", m_filename);
+        }
+
+        /// <summary>
+        /// The community host's FTP server, where custom overviews are kept.
+        /// </summary>
+        private static SimpleFTP m_overviewFTP()
+        {
             SimpleFTP ftp = new SimpleFTP();
 
             ftp.Address  = "ftp.mapoverviews.example";
@@ -258,7 +259,7 @@ namespace Oblara.CLR
             ftp.Username = "overviews-user";
             ftp.Password = "<FTP_PASSWORD>";
 
-            ftp.uploadFile(jpeg.ToArray(), "/oblara/overviews/", m_filename);
+            return ftp;
         }
 
         protected void m_downloadFile()
