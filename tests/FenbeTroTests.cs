@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -38,8 +40,9 @@ namespace Tests
         public void VdfKeyLoadsNestedKeys()
         {
             VdfKey key = new VdfKey();
-            key.load(TempFile("\"root\"\n{\n  \"name\" \"value\"\n  \"sub\" // c\n  {\n    \"x\" \"1\"\n  }\n}\n"));
+            key.load(TempFile("\"root\"\n{\n  \"name\" \"value\"\n  \"url\" \"http://maps.example/a\" // c\n  \"sub\" // c\n  {\n    \"x\" \"1\"\n  }\n}\n"));
             Assert.Equal("value", key.Keys["root"]["name"]);
+            Assert.Equal("http://maps.example/a", key.Keys["root"]["url"]);
             Assert.Equal("1", key.Keys["root"].Keys["sub"]["x"]);
         }
 
@@ -116,6 +119,7 @@ namespace Tests
                 MemoryStream stream = new MemoryStream();
                 http.downloadFile("/folder/", "file.txt", stream);
                 Assert.Equal("hello map", Encoding.ASCII.GetString(stream.ToArray()));
+                Assert.Throws<WebException>(() => http.downloadFile("/folder/", "missing.txt", new MemoryStream()));
             }
         }
 
@@ -135,6 +139,26 @@ namespace Tests
             Assert.True(copy.Done);
         }
 
+        class FlushFailingStream : MemoryStream
+        {
+            public override void Flush() { throw new IOException("disk full"); }
+        }
+
+        [Fact]
+        public void AsyncStreamCopyReportsAFailedFlushAsAnError()
+        {
+            AsyncStreamCopy copy = new AsyncStreamCopy(new MemoryStream(new byte[100]), new FlushFailingStream(), 100);
+            copy.CloseToStreamOnComplete = true;
+            bool completed = false;
+            ManualResetEvent failed = new ManualResetEvent(false);
+            copy.CopyComplete += (s, e) => completed = true;
+            copy.Error += (s, e) => failed.Set();
+            copy.start();
+            Assert.True(failed.WaitOne(10000));
+            Assert.Equal("disk full", copy.LastError);
+            Assert.False(completed);
+        }
+
         [Fact]
         public void DownloaderFetchesEachFile()
         {
@@ -143,11 +167,11 @@ namespace Tests
                 byte[] data = new byte[300000];
                 new Random(2).NextBytes(data);
                 server.Files["/maps/a.bsp"] = data;
-                server.Files["/maps/b.bsp"] = Encoding.ASCII.GetBytes("second");
+                server.Files["/maps/b.bsp?v=2"] = Encoding.ASCII.GetBytes("second");
                 string a = Path.GetTempFileName(), b = Path.GetTempFileName();
                 Downloader downloader = new Downloader();
                 downloader.addDownload(new Uri(server.Url("/maps/a.bsp")), a);
-                downloader.addDownload(new Uri(server.Url("/maps/b.bsp")), b);
+                downloader.addDownload(new Uri(server.Url("/maps/b.bsp?v=2")), b);
                 CountdownEvent done = new CountdownEvent(2);
                 downloader.DownloadComplete += (s, d) => done.Signal();
                 downloader.start();
@@ -156,6 +180,101 @@ namespace Tests
                 Assert.Equal("second", File.ReadAllText(b));
                 Assert.Equal(100, downloader.TotalProgress);
             }
+        }
+
+        /// <summary>
+        /// A reply without a size, an error page and a lower-case length header, in that order.
+        /// </summary>
+        static HttpTestServer ServerOfOddReplies()
+        {
+            HttpTestServer server = new HttpTestServer();
+            server.Replies["/nosize"] = "HTTP/1.0 200 OK\r\n\r\nbody";
+            server.Replies["/missing"] = "HTTP/1.0 404 Not Found\r\nContent-Length: 9\r\n\r\nnot found";
+            server.Replies["/lower?v=1"] = "HTTP/1.0 200 OK\r\ncontent-length: 4\r\n\r\nmaps";
+            return server;
+        }
+
+        [Fact]
+        public void DownloaderReportsEachFailedReplyOnceAndGoesOn()
+        {
+            using (HttpTestServer server = ServerOfOddReplies())
+            {
+                string last = Path.GetTempFileName();
+                Downloader downloader = new Downloader();
+                downloader.addDownload(new Uri(server.Url("/nosize")), Path.GetTempFileName());
+                downloader.addDownload(new Uri(server.Url("/missing")), Path.GetTempFileName());
+                downloader.addDownload(new Uri(server.Url("/lower?v=1")), last);
+                int errors = 0;
+                ManualResetEvent done = new ManualResetEvent(false);
+                downloader.DownloadError += (s, d) => Interlocked.Increment(ref errors);
+                downloader.DownloadComplete += (s, d) => done.Set();
+                downloader.start();
+                Assert.True(done.WaitOne(20000));
+                Assert.Equal("maps", File.ReadAllText(last));
+                Assert.Equal(2, errors);
+                Assert.Equal(3u, downloader.DownloadedFiles);
+            }
+        }
+
+        [Fact]
+        public void DownloaderStopsItsWorkerOnDispose()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Downloader downloader = new Downloader();
+            downloader.addDownload(new Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/a.bsp"), Path.GetTempFileName());
+            downloader.start();
+            using (TcpClient client = silent.AcceptTcpClient())
+            {
+                downloader.Dispose();
+                // The stopped worker closes its connection, which ends the request's stream.
+                NetworkStream stream = client.GetStream();
+                stream.ReadTimeout = 10000;
+                while (stream.Read(new byte[4096], 0, 4096) > 0) { }
+            }
+            silent.Stop();
+        }
+
+        [Fact]
+        public void MultiDownloaderReportsEachFailedDownloadOnceAndGoesOn()
+        {
+            using (HttpTestServer server = ServerOfOddReplies())
+            {
+                TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+                closed.Start();
+                closed.Stop();
+                string last = Path.GetTempFileName();
+                MultiDownloader downloader = new MultiDownloader();
+                downloader.addDownload(new Uri("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/refused"), Path.GetTempFileName());
+                downloader.addDownload(new Uri(server.Url("/nosize")), Path.GetTempFileName());
+                downloader.addDownload(new Uri(server.Url("/missing")), Path.GetTempFileName());
+                downloader.addDownload(new Uri(server.Url("/lower?v=1")), last);
+                int errors = 0, retries = 0;
+                ManualResetEvent done = new ManualResetEvent(false);
+                downloader.DownloadError += (s, d) => Interlocked.Increment(ref errors);
+                downloader.DownloadRetry += (s, d) => Interlocked.Increment(ref retries);
+                downloader.DownloadComplete += (s, d) => done.Set();
+                downloader.start();
+                Assert.True(done.WaitOne(20000));
+                Assert.Equal("maps", File.ReadAllText(last));
+                Assert.Equal(3, errors);
+                Assert.Equal(0, retries);
+                Assert.Equal(4u, downloader.DownloadedFiles);
+            }
+        }
+
+        [Fact]
+        public void DownloadWindowAbortsOnItsAbortButton()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Downloader downloader = new Downloader();
+            downloader.addDownload(new Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/setup.exe"), Path.GetTempFileName());
+            DownloadWindow window = new DownloadWindow(downloader);
+            UI.When(form => form is DownloadWindow, shown => UI.Click(shown, "AbortButton"));
+            using (UI.Deadline(30))
+                Assert.Equal(DialogResult.Abort, window.ShowDialog());
+            silent.Stop();
         }
 
         [Fact]
@@ -201,6 +320,14 @@ namespace Tests
             view.SmartListView_ColumnClick(view, new ColumnClickEventArgs(1));
             Assert.Equal(SortOrder.Ascending, view.Order);
             Assert.Equal("1 2 3", Texts(view, 1));
+
+            SmartListView unbatched = new SmartListView();
+            unbatched.CreateControl();
+            unbatched.Columns.Add("Map");
+            foreach (string map in new[] { "b", "c", "a" })
+                unbatched.Items.Add(map);
+            unbatched.SmartListView_ColumnClick(unbatched, new ColumnClickEventArgs(0));
+            Assert.Equal("a b c", Texts(unbatched, 0));
         }
 
         static string Texts(ListView view, int column)

@@ -9,11 +9,13 @@ namespace Tests
 {
     /// <summary>
     /// Serves fixed files over HTTP/1.0 on 127.0.0.1 with Content-Length; unknown paths get 404.
+    /// A path in Replies gets that text as the whole reply instead.
     /// </summary>
     public sealed class HttpTestServer : IDisposable
     {
         readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        public readonly Dictionary<string, string> Replies = new Dictionary<string, string>();
 
         public HttpTestServer()
         {
@@ -43,6 +45,13 @@ namespace Tests
                             request += Encoding.ASCII.GetString(buffer, 0, count);
                         }
                         string path = request.Split(' ')[1];
+                        string reply;
+                        if (Replies.TryGetValue(path, out reply))
+                        {
+                            byte[] raw = Encoding.ASCII.GetBytes(reply);
+                            stream.Write(raw, 0, raw.Length);
+                            continue;
+                        }
                         byte[] body;
                         string status = Files.TryGetValue(path, out body) ? "200 OK" : "404 Not Found";
                         body = body ?? new byte[0];

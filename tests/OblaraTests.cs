@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net;
 using System.Text;
 using FenbeTro.CLR;
 using Oblara.CLR;
@@ -141,7 +142,7 @@ namespace Tests
             ftp.uploadFile(Encoding.ASCII.GetBytes("uploaded"), "/oblara/overviews/", "ftp_test.txt");
             Assert.Equal("uploaded", Encoding.ASCII.GetString(Fetch("www.mapoverviews.example", "/oblara/overviews/", "ftp_test.txt")));
             ftp.deleteFile("/oblara/overviews/", "ftp_test.txt");
-            Assert.Empty(Fetch("www.mapoverviews.example", "/oblara/overviews/", "ftp_test.txt"));
+            Assert.Throws<WebException>(() => Fetch("www.mapoverviews.example", "/oblara/overviews/", "ftp_test.txt"));
         }
 
         [Fact]
@@ -174,7 +175,7 @@ namespace Tests
 
             loaded.deleteCustom();
             Assert.Empty(Db.Exec("SELECT * FROM map_overviews WHERE Name=@Name;", new SQLVar("Name", "de_o'custom$1")));
-            Assert.Empty(Fetch("www.mapoverviews.example", "/oblara/overviews/", "de_o'custom_1.jpg"));
+            Assert.Throws<WebException>(() => Fetch("www.mapoverviews.example", "/oblara/overviews/", "de_o'custom_1.jpg"));
         }
 
         [Fact]

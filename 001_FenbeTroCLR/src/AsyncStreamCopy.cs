@@ -43,10 +43,13 @@ public class AsyncStreamCopy: IDisposable
 	}
 
 	/// <summary>
-	/// This only drops references; neither stream is closed here.
+	/// A copy still running is aborted first, which closes both streams; otherwise this only drops
+	/// references and neither stream is closed here.
 	/// </summary>
 	private void releaseResources()
 	{
+		if( m_running )
+			abort();
 		m_thread = null;
 		m_fromStream = null;
 		m_toStream = null;
@@ -56,8 +59,10 @@ public class AsyncStreamCopy: IDisposable
 	{
 		m_paused = false;
 		// This also clears the pause flag, so it resumes a paused copy as well as starting one.
-		if(!m_done && !m_running )
+		if(!m_done && !m_running ) {
+			m_running = true;
 			m_thread.Start();
+		}
 	}
 
 	public void pause()
@@ -126,12 +131,12 @@ public class AsyncStreamCopy: IDisposable
 			UInt64 m = 0;
 			UInt64 s = m_eta;
 			// Parts are not zero-padded: 3725 seconds gives "1:2:5".
-			if( s > 3600 )
+			if( s >= 3600 )
 			{
 				h = s / 3600;
 				s -= (h * 3600);
 			}
-			if( s > 60 )
+			if( s >= 60 )
 			{
 				m = s / 60;
 				s -= (m * 60);
@@ -212,7 +217,7 @@ public class AsyncStreamCopy: IDisposable
 						// bytes in 1.5 s gives 2,000,000 B/s.
 						Double seconds = (((Double)timer.ElapsedMilliseconds) / 1000.0);
 						if(bytesReadSinceLastTimer > 0 ) 
-							m_speedBps = (UInt64)(Int32)(bytesReadSinceLastTimer / seconds);
+							m_speedBps = (UInt64)(bytesReadSinceLastTimer / seconds);
 						else m_speedBps = 0;
 
 						// ETA is remaining bytes over speed: 10,000,000 left at 2,000,000 B/s
@@ -249,7 +254,11 @@ public class AsyncStreamCopy: IDisposable
 				m_toStream.Flush();
 				m_toStream.Close();
 			}
-		} catch( System.Exception ) {
+		} catch( System.Exception e ) {
+			// The data may not have reached its target, so this is an error, not a completion.
+			m_running = false;
+			m_onError(e.Message);
+			return;
 		}
 
 		try {

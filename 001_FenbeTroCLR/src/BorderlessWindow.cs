@@ -117,7 +117,8 @@ namespace FenbeTro.CLR
             }
             set
             {
-                // A new pen is made for every color change; the old pen is not disposed here.
+                // A new pen is made for every color change, and the old one is disposed.
+                m_borderPen.Dispose();
                 m_borderPen = new Pen(value);
             }
         }
@@ -557,6 +558,7 @@ namespace FenbeTro.CLR
         }
         private void ReleaseResources()
         {
+            m_borderPen.Dispose();
         }
 
         #endregion // Cleanup

@@ -162,6 +162,7 @@ namespace FenbeTro.CLR {
                 AbortButton.TabIndex = 13;
                 AbortButton.Text = "Abort";
                 AbortButton.UseVisualStyleBackColor = true;
+                AbortButton.Click += new EventHandler(AbortButton_Click);
 
                 //
                 // Form settings
@@ -264,6 +265,13 @@ namespace FenbeTro.CLR {
         }
 
         /// <summary>
+        /// Like a download error, the abort happens on the next timer tick.
+        /// </summary>
+        protected void AbortButton_Click(object sender, EventArgs e) {
+            m_abort = true;
+        }
+
+        /// <summary>
         /// Timer tick event.
         /// </summary>
         protected void DownloadTimer_Tick(object sender, EventArgs e) {
@@ -277,6 +285,7 @@ namespace FenbeTro.CLR {
 
                 // Abort is checked before done, so an error wins if both flags are set before a
                 // tick.
+                DownloadTimer.Stop();
                 DialogResult = DialogResult.Abort;
                 Close();
                 return;
@@ -291,6 +300,7 @@ namespace FenbeTro.CLR {
 
                 // The downloader is stopped through abort even on success, and the window closes
                 // with OK.
+                DownloadTimer.Stop();
                 DialogResult = DialogResult.OK;
                 Close();
                 return;

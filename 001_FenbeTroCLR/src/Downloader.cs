@@ -119,7 +119,7 @@ namespace FenbeTro.CLR
 
                     //build request string
                     m_current.Status = Download.DownloadStatus.SendingRequest;
-                    string request = "GET " + m_current.URL.AbsolutePath + " HTTP/1.0\r\nHost: " + m_current.URL.Host + "\r\n\r\n";
+                    string request = "GET " + m_current.URL.PathAndQuery + " HTTP/1.0\r\nHost: " + m_current.URL.Host + "\r\n\r\n";
 
                     //send request
                     m_current.m_socket.Send(Encoding.ASCII.GetBytes(request));
@@ -142,6 +142,9 @@ namespace FenbeTro.CLR
 
                     //close connection
                     m_current.m_socket.Close();
+
+                    // A reply without a size was reported above and is not retried.
+                    if (m_current.Size == 0) break;
 
                     if (m_current.Progress != 100)
                     {
@@ -259,12 +262,16 @@ namespace FenbeTro.CLR
 
                     string[] headers = header.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
+                    // The status line reads e.g. "HTTP/1.0 200 OK"; any other than a 2xx reply is an error.
+                    if (!headers[0].Split(' ')[1].StartsWith("2"))
+                        throw new Exception(headers[0]);
+
                     for (int i = 0; i < headers.Length; i++)
                     {
                         string[] tmp = headers[i].Split(' ');
                         for (int ii = 0; ii < tmp.Length; ii++)
                         {
-                            if (tmp[ii] == "Content-Length:")
+                            if (string.Equals(tmp[ii], "Content-Length:", StringComparison.OrdinalIgnoreCase))
                             {
                                 download.Size = ulong.Parse(tmp[ii + 1]);
                             }
@@ -313,7 +320,7 @@ namespace FenbeTro.CLR
                     stopWatch.Stop();
 
                     double elapsed = (double)stopWatch.ElapsedMilliseconds / 1000.0;
-                    m_speed = (ulong)(int)((double)totBytes / elapsed);
+                    m_speed = (ulong)((double)totBytes / elapsed);
 
                     if (download.Size > 0 && download.Downloaded > 0)
                     {
@@ -347,9 +354,13 @@ namespace FenbeTro.CLR
 
         private void cleanup()
         {
+            // The worker is stopped first, so it does not run on into the cleared fields.
+            abort();
+            if (m_thread != null) m_thread.Join();
             m_downloadQue.Clear();
             m_downloadQue = null;
             m_current = null;
+            m_mutex.Close();
         }
         #endregion
 

@@ -132,10 +132,6 @@ namespace FenbeTro.CLR
 		
 		public void Load(string file)
         {
-            // Drops every section, including the default Global one. The block before the first
-            // bracket line becomes the new first section.
-            m_sections.Clear();
-            
             int lineNumber = 0;
             string line;
 			string trimmedLine;
@@ -150,9 +146,14 @@ namespace FenbeTro.CLR
                 throw(new FileNotFoundException("File not found", file));
             }
             
+            // Drops every section, including the default Global one. The block before the first
+            // bracket line becomes the new first section.
+            m_sections.Clear();
+
+            StreamReader SW = null;
             try
             {
-                StreamReader SW = File.OpenText(file);
+                SW = File.OpenText(file);
                 while(!SW.EndOfStream)
                 {
 					line = SW.ReadLine();
@@ -208,6 +209,7 @@ namespace FenbeTro.CLR
             }
             catch(Exception e)
             {
+                if (SW != null) SW.Close();
                 // Parse errors thrown above also land here. Their message is kept only in the
                 // inner exception.
                 throw(new Exception("Parsing Error: Unknown Exception while parsing line# " + lineNumber + " in file " + file, e));

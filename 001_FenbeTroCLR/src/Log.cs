@@ -38,10 +38,11 @@ namespace FenbeTro.CLR
                 if (fs != null)
                 {
                     //write log
-                    StreamWriter swr = new StreamWriter(fs);
-                    swr.WriteLine();
-                    swr.Flush();
-                    swr.Close();
+                    using (StreamWriter swr = new StreamWriter(fs))
+                    {
+                        swr.WriteLine();
+                        swr.Flush();
+                    }
                 }
             }
             catch (Exception)
@@ -69,10 +70,11 @@ namespace FenbeTro.CLR
                 if (fs != null)
                 {
                     //write log
-                    StreamWriter swr = new StreamWriter(fs);
-                    swr.WriteLine(DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss") + " > " + line);
-                    swr.Flush();
-                    swr.Close();
+                    using (StreamWriter swr = new StreamWriter(fs))
+                    {
+                        swr.WriteLine(DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss") + " > " + line);
+                        swr.Flush();
+                    }
                 }
             }
             catch (Exception)

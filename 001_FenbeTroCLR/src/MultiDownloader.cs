@@ -267,11 +267,14 @@ namespace FenbeTro.CLR
       try
       {
         int i = 0;
-        for (; i < m_maxThreads; i++)
+        using (MutexLock lock_ = new MutexLock(m_mutex))
         {
-          Thread t = new Thread(this.downloadThread);
-          m_workThreads.Add(t);
-          t.Start();
+          for (; i < m_maxThreads; i++)
+          {
+            Thread t = new Thread(this.downloadThread);
+            m_workThreads.Add(t);
+            t.Start();
+          }
         }
 
         Stopwatch stopwatch = new Stopwatch();
@@ -292,7 +295,7 @@ namespace FenbeTro.CLR
               // which is a little over one second. Example: 2,500,000 bytes in 1.25 s gives
               // 2,000,000 B/s.
               double stopVal = (double)(stopwatch.ElapsedMilliseconds) / 1000;
-              m_speed = (ulong)(int)((double)this.m_speedDownloaded / stopVal);
+              m_speed = (ulong)((double)this.m_speedDownloaded / stopVal);
               stopwatch.Reset();
               stopwatch.Start();
               this.m_speedDownloaded = 0;
@@ -310,8 +313,8 @@ namespace FenbeTro.CLR
     }
 
     /// <summary>
-    /// Takes one download at a time and repeats it until Progress reaches 100, then takes the next.
-    /// The thread returns when the queue is empty.
+    /// Takes one download at a time and repeats it until Progress reaches 100, then takes the next;
+    /// a failed one is reported and left. The thread returns when the queue is empty.
     /// </summary>
     protected void downloadThread()
     {
@@ -338,7 +341,7 @@ namespace FenbeTro.CLR
 
           // HTTP/1.0 makes the server close the connection after the body, and readFile ends on
           // that close.
-          string request = "GET " + download.URL.AbsolutePath + " HTTP/1.0\r\n" +
+          string request = "GET " + download.URL.PathAndQuery + " HTTP/1.0\r\n" +
                   "Host: " + download.URL.Host + "\r\n\r\n";
           download.m_socket.Send(Encoding.ASCII.GetBytes(request));
 
@@ -348,7 +351,7 @@ namespace FenbeTro.CLR
           download.Status = Download.DownloadStatus.Downloading;
 
           // Size is only set from a Content-Length header in readHeader, so a response without it
-          // is reported as an error.
+          // is reported as an error, and not retried.
           if (download.Size > 0)
           {
             readFile(download);
@@ -361,7 +364,11 @@ namespace FenbeTro.CLR
 
           // An incomplete file is retried with the same URL and path. URL and FilePath are saved
           // before reset() and put back after it.
-          if (download.Progress != 100)
+          if (download.Size == 0)
+          {
+            download = allocateWork();
+          }
+          else if (download.Progress != 100)
           {
             reportRetries(download);
             Uri url = download.URL;
@@ -406,6 +413,8 @@ namespace FenbeTro.CLR
           }
           download.ErrorStr = e.Message;
           onError(download);
+          // The worker goes on with the rest of the queue, and removes itself when it is empty.
+          downloadThread();
         }
       }
     }
@@ -568,15 +577,20 @@ namespace FenbeTro.CLR
           }
           string[] headerParts = readStr.Split(new string[] { "\r\n" },
                   StringSplitOptions.RemoveEmptyEntries);
+          // The status line reads e.g. "HTTP/1.0 200 OK"; any other than a 2xx reply is an error.
+          if (!headerParts[0].Split(' ')[1].StartsWith("2"))
+          {
+            throw new Exception(headerParts[0]);
+          }
           for (int i = 0; i < headerParts.Length; i++)
           {
-            // Matches only the exact text "Content-Length:" followed by one space. A value that
+            // Matches the text "Content-Length:" in any case, followed by one space. A value that
             // cannot be parsed throws, and downloadThread reports it as an error.
             string[] lineParts = headerParts[i].Split(' ');
 
             for (int j = 0; j < lineParts.Length; j++)
             {
-              if (lineParts[j] == "Content-Length:")
+              if (string.Equals(lineParts[j], "Content-Length:", StringComparison.OrdinalIgnoreCase))
               {
                 download.Size = UInt64.Parse(lineParts[j + 1]);
               }

@@ -76,20 +76,17 @@ namespace FenbeTro.CLR
       request.UsePassive = true;
       request.KeepAlive = true;
 
-      Stream requestStream;
-      FileStream fs = fileInfo.OpenRead();
-
-      requestStream = request.GetRequestStream();
-
-      fs.CopyTo(requestStream);
-
-      fs.Close();
-      requestStream.Flush();
-      requestStream.Close();
+      using (FileStream fs = fileInfo.OpenRead())
+      using (Stream requestStream = request.GetRequestStream())
+      {
+        fs.CopyTo(requestStream);
+        requestStream.Flush();
+      }
       
       // The upload is only confirmed when the response is fetched. A server rejection surfaces
       // here as a WebException.
       FtpWebResponse response = (FtpWebResponse) request.GetResponse();
+      response.Close();
     }
 
     public void uploadFile(byte[] data, string remoteFolder, string remoteFileName)
@@ -115,6 +112,7 @@ namespace FenbeTro.CLR
       reqStream.Close();
 
       FtpWebResponse response = (FtpWebResponse) request.GetResponse();
+      response.Close();
     }
 
     /// <summary>
@@ -136,7 +134,16 @@ namespace FenbeTro.CLR
       request.KeepAlive = true;
 
       FileStream fs = fileInfo.OpenRead();
-      Stream requestStream = request.GetRequestStream();
+      Stream requestStream;
+      try
+      {
+        requestStream = request.GetRequestStream();
+      }
+      catch (Exception)
+      {
+        fs.Close();
+        throw;
+      }
 
       AsyncStreamCopy cpy = new AsyncStreamCopy(fs, requestStream,
               (UInt64)fileInfo.Length, request);
@@ -185,6 +192,7 @@ namespace FenbeTro.CLR
       request.Credentials = new NetworkCredential(m_username, m_password);
       request.Method = WebRequestMethods.Ftp.DeleteFile;
       FtpWebResponse response = (FtpWebResponse) request.GetResponse();
+      response.Close();
 
     }
       
@@ -204,7 +212,7 @@ namespace FenbeTro.CLR
           AsyncStreamCopy cpy = (AsyncStreamCopy)sender;
           if (cpy.AsyncObject != null)
           {
-            ((FtpWebRequest)cpy.AsyncObject).GetResponse();
+            ((FtpWebRequest)cpy.AsyncObject).GetResponse().Close();
           }
         }
       }

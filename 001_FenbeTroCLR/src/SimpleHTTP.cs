@@ -42,8 +42,12 @@ namespace FenbeTro.CLR
             set { m_port = value; }
         }
 
+		/// <summary>
+		/// A failed request or copy throws to the caller; the response is closed either way.
+		/// </summary>
 		public void downloadFile(string remoteFolder, string remoteFile, Stream stream)
         {
+            WebResponse response = null;
             try
             {
                 // This setting is process-wide and affects every later request, not just this one.
@@ -63,14 +67,18 @@ namespace FenbeTro.CLR
                 // A null or empty Username sends no credentials at all.
                 req.Credentials = (m_username != null && m_username != "") ? new NetworkCredential(m_username, m_password) : null;
                 				
-				resStream = req.GetResponse().GetResponseStream();
+				response = req.GetResponse();
+				resStream = response.GetResponseStream();
 				// Data is written from the stream's current position, and the target stream is
 				// left open.
 				resStream.CopyTo(stream);
 				resStream.Close();
                 stream.Flush();
             }
-            catch(Exception){}
+            finally
+            {
+                if (response != null) response.Close();
+            }
         }
 
 		/// <summary>

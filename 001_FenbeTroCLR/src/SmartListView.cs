@@ -20,12 +20,13 @@ namespace FenbeTro.CLR {
 
       /// <summary>
       /// The sorter is created before anything else so that the sort properties and the column
-      /// click handler never see a null sorter.
+      /// click handler never see a null sorter, and installed so that Sort() uses it.
       /// </summary>
       public SmartListView() {
          try {
             m_sorter = new ListViewColumnSorter();
             InitializeComponent();
+            base.ListViewItemSorter = m_sorter;
             m_bars = ScrollBars.Both;
             this.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.SmartListView_ColumnClick);
             // Double buffering with all painting done in WM_PAINT is what reduces redraw flicker.

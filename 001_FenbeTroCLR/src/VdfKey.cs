@@ -194,20 +194,13 @@ namespace FenbeTro.CLR
 
     /// <summary>
     /// Keeps only text inside quotes, plus braces outside quotes as their own parts; other text is
-    /// dropped. Example: "size" "12" gives [size, 12]. An unclosed quote's text is discarded.
+    /// dropped. Example: "size" "12" gives [size, 12]. An unclosed quote's text is discarded. A
+    /// "//" or "/*" outside quotes ends the line.
     /// </summary>
     private List<string> parseLine(string line)
     {
       List<string> parts = new List<string>();
 
-      if (line.Contains("//"))
-      {
-        line = line.Substring(0, line.IndexOf('/'));
-      }
-      if (line.Contains("/*"))
-      {
-        line = line.Substring(0, line.IndexOf('/'));
-      }
       bool capTxt = false;
       string token = "";
       int idx = 0;
@@ -239,6 +232,10 @@ namespace FenbeTro.CLR
             else if (capTxt)
             {
                 token += character;
+            }
+            else if (character == '/' && idx + 1 < line.Length && (line[idx + 1] == '/' || line[idx + 1] == '*'))
+            {
+                break;
             }
 
             idx++;
