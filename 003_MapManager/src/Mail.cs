@@ -64,9 +64,10 @@ namespace MapManager
             catch (Exception ex)
             {
                 MessageBox.Show("Exception in Mail::OkButton_Click\n\nException: " + ex.Message, "Exception", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                // The dialog stays open, as for an invalid address.
+                return;
             }
 
-            // Reached even after a caught exception, so the caller gets OK in that case too.
             DialogResult = DialogResult.OK;
             Close();
         }

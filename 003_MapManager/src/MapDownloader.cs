@@ -114,9 +114,8 @@ namespace MapManager
           // shown changes at once.
           m_longSpeed = System.Convert.ToUInt64((double)m_longSpeed / (double)m_speedSamples.Count);
 
-          // Unsigned subtraction: if more bytes have been downloaded than the listed map sizes add
-          // up to, this wraps around to a very large value instead of going negative.
-          UInt64 bytesLeft = m_totalSize - m_downloader.TotalBytesDownloaded;
+          // If more bytes have been downloaded than the listed map sizes add up to, none are left.
+          UInt64 bytesLeft = m_totalSize > m_downloader.TotalBytesDownloaded ? m_totalSize - m_downloader.TotalBytesDownloaded : 0;
           if (m_downloader.Speed > 0 && m_longSpeed > 0 && bytesLeft > 0)
           {
             // Whole seconds, using the smoothed speed rather than the current one. For example,

@@ -108,6 +108,11 @@ namespace MapManager
             using (MutexLock lck = new MutexLock(m_mutex))
             {
                 m_newLog.Add(new LogLine(LogLine.LogType.Error, download.Retries, download.FileName, download.SizeStr, download.ProgressStr));
+                // A failed last download finishes the run as a completed one does.
+                if (m_downloader.CurrentDownloads.Count == 0 && m_downloader.DownloadQue.Count == 0)
+                {
+                    m_done = true;
+                }
             }
         }
 
@@ -234,10 +239,11 @@ namespace MapManager
                 // The divisor is at least 1 because a sample was just enqueued.
                 m_longSpeed = Convert.ToUInt64((double)m_longSpeed / (double)m_speedSamples.Count);
 
-                ulong remainingSize = m_totalSize - m_downloader.TotalBytesDownloaded;
-                // The check is on the current speed, but the division uses the averaged one. The
-                // label is shown here and is not hidden again in the else branch.
-                if (m_downloader.Speed > 0 && remainingSize > 0)
+                ulong remainingSize = m_totalSize > m_downloader.TotalBytesDownloaded ? m_totalSize - m_downloader.TotalBytesDownloaded : 0;
+                // Both the current and the averaged speed must be above zero, since the division
+                // uses the averaged one. The label is shown here and is not hidden again in the
+                // else branch.
+                if (m_downloader.Speed > 0 && m_longSpeed > 0 && remainingSize > 0)
                 {
                     // Example: 6,000,000 remaining at an average of 200,000 per unit of time gives
                     // 30.
@@ -277,7 +283,7 @@ namespace MapManager
             if (m_showLog) 
             { 
                 // With the log open, the caption is centred in the area to the left of the log.
-                CaptionLabel.Left = Width / 2 - CaptionLabel.Width / 2 - logText.Width; 
+                CaptionLabel.Left = (Width - logText.Width) / 2 - CaptionLabel.Width / 2; 
             }
             else
             {

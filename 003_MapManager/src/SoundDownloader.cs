@@ -166,6 +166,9 @@ namespace MapManager
                     progressBar1.Maximum = 100;
                 }
 
+                // A failed unpack was shown by the unpacker; the window closes as aborted.
+                if (m_unpacker.Status == UnPacker.UnpackStatus.Error) AbortButton_Click(null, new EventArgs());
+
                 ProgressLabel.Text = "Unpacking: " + m_unpacker.Progress.ToString() + "%";
                 progressBar1.Value = m_unpacker.Progress;
                 SpeedLabel.Text = "File: " + m_unpacker.CurrentFile;

@@ -44,12 +44,13 @@ namespace MapManager
         void unpackThread(object inputObj)
         {
             ThreadInput input = (ThreadInput)inputObj;
+            ZipFile zf = null;
 
             try
             {
                 m_status = UnpackStatus.Unpacking;
                 m_unpacking = true;
-                ZipFile zf = new ZipFile(input.str);
+                zf = new ZipFile(input.str);
                 m_numFiles = (int)zf.Count;
                 m_currentFileNum = -1;
                 foreach (ZipEntry zipEntry in zf)
@@ -78,6 +79,7 @@ namespace MapManager
                         {
                             StreamUtils.Copy(zipStream, streamWriter, buffer);
                         }
+                        zipStream.Close();
                     }
                 }
                 zf.IsStreamOwner = true;
@@ -96,7 +98,13 @@ namespace MapManager
             catch (Exception ex)
             {
                 m_status = UnpackStatus.Error;
+                m_unpacking = false;
                 MessageBox.Show("Fångade ett undantag i UnPacker::unpackThread()\n\nUndantag:\n" + ex.Message, "Programfel :/", MessageBoxButtons.OK);
+            }
+            finally
+            {
+                // Closes the pack too when extracting stops early.
+                if (zf != null) zf.Close();
             }
         }
 
