@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using FenbeTro.CLR;
 using Oblara.CLR;
 using Xunit;
@@ -32,6 +34,19 @@ namespace Tests
             Assert.Equal("2026-01-02 03:04:05", row["LastEdited"].StrValue);
             Assert.Equal("7", row["Donated"].StrValue);
             Assert.Equal("1", row["Mailed"].StrValue);
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                SQLVar version = new SQLVar("Version");
+                version.setValue(2.5);
+                Assert.Equal("2.5", Assert.Single(Db.Exec("SELECT @Version + 0 AS Sum;", version))["Sum"].StrValue);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -18,6 +18,7 @@ namespace Oblara.CLR
             m_lcReason = "";
             m_name = "";
             m_reason = "";
+            m_steamID = "";
 
             System.DateTime date = System.DateTime.Now;
             // Year-first, 24-hour text. getPlayer matches entries on this exact string, so the

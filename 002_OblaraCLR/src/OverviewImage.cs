@@ -296,7 +296,9 @@ namespace Oblara.CLR
                     m_image = Image.FromStream(my);
                 }
 
-                my.Close();
+                // The image reads from its stream for as long as it lives, so the stream is closed
+                // only when no image was made.
+                if (m_image == null) my.Close();
             }
             catch (Exception)
             {
@@ -323,7 +325,7 @@ namespace Oblara.CLR
                     m_image = Image.FromStream(my);
                 }
 
-                my.Close();
+                if (m_image == null) my.Close();
             }
             catch (Exception)
             {
@@ -334,6 +336,7 @@ namespace Oblara.CLR
 
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
+            if (disposing && m_image != null) m_image.Dispose();
         }
 
         public void Dispose()

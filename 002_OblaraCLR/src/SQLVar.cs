@@ -24,14 +24,14 @@ namespace Oblara.CLR
         }
 
         /// <summary>
-        /// Only the exact, case-sensitive text NULL marks the value as null; "null" stays ordinary
-        /// text.
+        /// Only the exact, case-sensitive text NULL marks the value as null, with empty text as the
+        /// setter stores it; "null" stays ordinary text.
         /// </summary>
         public SQLVar(string name, string value)
         {
             m_name = name;
             m_value = value;
-            if (value == "NULL") { m_isNull = true; }
+            if (value == "NULL") { m_isNull = true; m_value = ""; }
             else { m_isNull = false; }
         }
 
@@ -94,11 +94,11 @@ namespace Oblara.CLR
             m_isNull = false;
         }
         /// <summary>
-        /// ToString follows the current culture, so 1.5 may be stored as "1,5".
+        /// Written in the invariant culture, so 1.5 is stored as "1.5" whatever the thread's culture.
         /// </summary>
         public void setValue(Double value)
         {
-            m_value = value.ToString();
+            m_value = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             m_isNull = false;
         }
         public void setValue(long value)

@@ -93,13 +93,13 @@ namespace Oblara.CLR
         }
 
         /// <summary>
-        /// Stores the ID without upper-casing. The search copy of the group is "supporter"-style
-        /// text while Group itself is empty, so a group search can match it.
+        /// Stores the ID upper-cased, as the SteamID setter does. The search copy of the group is
+        /// "supporter" while Group itself is empty, so a group search can match it.
         /// </summary>
         public Supporter(string SteamID)
         {
             m_name = "";
-            m_steamID = SteamID;
+            m_steamID = SteamID.ToUpper();
             m_group = "";
             m_lastEdited = "";
             m_notes = "";
@@ -107,7 +107,7 @@ namespace Oblara.CLR
             m_mail = "";
             m_donated = 0;
             m_lcName = "";
-            m_lcGroup = "Supporter";
+            m_lcGroup = "supporter";
             m_lcNotes = "";
             m_mailed = false;
             m_hasExpired = false;
