@@ -24,15 +24,13 @@ namespace Oblara.CLR
         }
 
         /// <summary>
-        /// Only the exact, case-sensitive text NULL marks the value as null, with empty text as the
-        /// setter stores it; "null" stays ordinary text.
+        /// The value goes through StrValue: only the exact, case-sensitive text NULL marks it as
+        /// null, with empty text; "null" stays ordinary text.
         /// </summary>
         public SQLVar(string name, string value)
         {
             m_name = name;
-            m_value = value;
-            if (value == "NULL") { m_isNull = true; m_value = ""; }
-            else { m_isNull = false; }
+            StrValue = value;
         }
 
         /// <summary>
