@@ -163,7 +163,7 @@ namespace FenbeTro.CLR
                 {
                     // Setting the property to false only clears the flag; the window keeps its
                     // current place in the z-order until something else moves it.
-                    Module1.SetWindowPos(this.Handle, Module1.ct, 0, 0, 0, 0, (uint)19);
+                    NativeMethods.SetWindowPos(this.Handle, NativeMethods.HWND_BOTTOM, 0, 0, 0, 0, 19);
                 }
             }
         }
@@ -179,7 +179,7 @@ namespace FenbeTro.CLR
             // z-order again, so activation cannot bring it in front of other windows.
             if (m_bottomMost && m.Msg == 70)
             {
-                Module1.SetWindowPos(this.Handle, Module1.ct, 0, 0, 0, 0, (uint)(19));
+                NativeMethods.SetWindowPos(this.Handle, NativeMethods.HWND_BOTTOM, 0, 0, 0, 0, 19);
                 m.Result = IntPtr.Zero;
             }
             base.WndProc(ref m);

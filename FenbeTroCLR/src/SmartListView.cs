@@ -80,23 +80,23 @@ namespace FenbeTro.CLR {
             m_bars = value;
             switch (value) {
                case ScrollBars.None: {
-                  Module1.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
+                  NativeMethods.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
                   break;
                }
                // Both bars are hidden first, then only the wanted one is shown again, so a bar
                // left over from an earlier setting disappears.
                case ScrollBars.Horizontal: {
-                  Module1.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
-                  Module1.ShowScrollBar(this.Handle, SB_HORZ, TRUE); 
+                  NativeMethods.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
+                  NativeMethods.ShowScrollBar(this.Handle, SB_HORZ, TRUE); 
                   break;
                }
                case ScrollBars.Vertical: {
-                  Module1.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
-                  Module1.ShowScrollBar(this.Handle, SB_VERT, TRUE); 
+                  NativeMethods.ShowScrollBar(this.Handle, SB_BOTH, FALSE);
+                  NativeMethods.ShowScrollBar(this.Handle, SB_VERT, TRUE); 
                   break;
                }
                case ScrollBars.Both: {
-                  Module1.ShowScrollBar(this.Handle, SB_BOTH, TRUE);
+                  NativeMethods.ShowScrollBar(this.Handle, SB_BOTH, TRUE);
                   break;
                }
             }

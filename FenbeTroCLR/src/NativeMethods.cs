@@ -5,11 +5,11 @@ namespace FenbeTro.CLR {
    /// <summary>
    /// The user32 calls the windows use. Under Mono there is no user32, so they do nothing there.
    /// </summary>
-   internal static class Module1 {
+   internal static class NativeMethods {
       /// <summary>
-      /// HWND_BOTTOM: SetWindowPos puts the window at the bottom of the z-order.
+      /// Given to SetWindowPos, it puts the window at the bottom of the z-order.
       /// </summary>
-      internal static readonly IntPtr ct = new IntPtr(1);
+      internal static readonly IntPtr HWND_BOTTOM = new IntPtr(1);
 
       [DllImport("user32.dll", EntryPoint = "ShowScrollBar")]
       private static extern bool NativeShowScrollBar(IntPtr hWnd, int wBar, int bShow);
