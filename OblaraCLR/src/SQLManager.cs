@@ -29,7 +29,7 @@ namespace Oblara.CLR
             if (disposing)
             {
                 // free managed resources
-                uo();
+                disconnect();
             }
         }
 

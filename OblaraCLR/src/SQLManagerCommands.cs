@@ -18,7 +18,7 @@ namespace Oblara.CLR
         {
             using (MutexLock lck = new MutexLock(m_mutex))
             {
-                uo();
+                disconnect();
                 MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder();
                 builder.Server = m_host;
                 builder.Database = "oblara";
@@ -38,7 +38,7 @@ namespace Oblara.CLR
         /// <summary>
         /// Closes the connection.
         /// </summary>
-        public void uo()
+        public void disconnect()
         {
             using (MutexLock lck = new MutexLock(m_mutex))
             {
