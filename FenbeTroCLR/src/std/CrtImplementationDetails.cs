@@ -136,7 +136,7 @@ internal struct _GUID {
 }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
 internal struct _Mbstatet {
-   private int ra;
+   private int _storage;
 }
 [StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass, UnsafeValueType]
 internal struct __s_GUID {
@@ -164,7 +164,7 @@ internal struct _s__ThrowInfo {
 }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
 internal struct OpaqueLongBlock8 {
-   private long sn;
+   private long _storage;
 }
 
 namespace std {
@@ -187,12 +187,12 @@ namespace std {
       [StructLayout(LayoutKind.Explicit, Size = 16), NativeCppClass, CLSCompliant(false), UnsafeValueType]
       public struct _Bxty {
          [FieldOffset(0)]
-         private long re;
+         private long _storage;
       }
    }
 }
 
-namespace b {
+namespace CrtImplementationDetails {
    [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
    internal struct LanguageSupport {
       private long _storage;
@@ -200,7 +200,7 @@ namespace b {
 }
 #pragma warning restore 169
 
-namespace b {
+namespace CrtImplementationDetails {
    /// <summary>
    /// Exception type thrown when module initialization fails.
    /// </summary>
