@@ -175,10 +175,10 @@ public class AsyncStreamCopy: IDisposable
 	/// The handler is copied to a local so an unsubscribe between the null check and the call
 	/// cannot hit null.
 	/// </summary>
-	protected void raise_CopyComplete (object value0, System.EventArgs value1) { System.EventHandler handler = CopyComplete; if (handler != null) handler(value0, value1); } 
+	protected void raise_CopyComplete (object sender, System.EventArgs e) { System.EventHandler handler = CopyComplete; if (handler != null) handler(sender, e); } 
 	
 	public event System.EventHandler Error ;
-	protected void raise_Error (object value0, System.EventArgs value1) { System.EventHandler handler = Error; if (handler != null) handler(value0, value1); } 
+	protected void raise_Error (object sender, System.EventArgs e) { System.EventHandler handler = Error; if (handler != null) handler(sender, e); } 
 
 
 	// call me in a new thread..

@@ -231,14 +231,14 @@ namespace FenbeTro.CLR
                 m_resizeStartHandler = (EventHandler)System.Delegate.Remove(m_resizeStartHandler, value);
             }
         }
-        protected virtual void raise_ResizeStart(object value0, EventArgs value1)
+        protected virtual void raise_ResizeStart(object sender, EventArgs e)
         {
             // Working on a local copy means a remove that runs during the raise has no effect on
             // the handlers already being called.
-            EventHandler handler0 = m_resizeStartHandler;
-            if ((handler0 != null))
+            EventHandler handler = m_resizeStartHandler;
+            if (handler != null)
             {
-                handler0(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -255,12 +255,12 @@ namespace FenbeTro.CLR
                 m_resizeEndHandler = (EventHandler)System.Delegate.Remove(m_resizeEndHandler, value);
             }
         }
-        protected virtual void raise_ResizeEnd(object value0, EventArgs value1)
+        protected virtual void raise_ResizeEnd(object sender, EventArgs e)
         {
-            EventHandler handler0 = m_resizeEndHandler;
-            if ((handler0 != null))
+            EventHandler handler = m_resizeEndHandler;
+            if (handler != null)
             {
-                handler0(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -277,12 +277,12 @@ namespace FenbeTro.CLR
                 m_moveStartHandler = (EventHandler)System.Delegate.Remove(m_moveStartHandler, value);
             }
         }
-        protected void raise_MoveStart(object value0, EventArgs value1)
+        protected void raise_MoveStart(object sender, EventArgs e)
         {
-            EventHandler handler0 = m_moveStartHandler;
-            if ((handler0 != null))
+            EventHandler handler = m_moveStartHandler;
+            if (handler != null)
             {
-                handler0(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -299,12 +299,12 @@ namespace FenbeTro.CLR
                 m_moveEndHandler = (EventHandler)System.Delegate.Remove(m_moveEndHandler, value);
             }
         }
-        protected void raise_MoveEnd(object value0, EventArgs value1)
+        protected void raise_MoveEnd(object sender, EventArgs e)
         {
-            EventHandler handler0 = m_moveEndHandler;
-            if ((handler0 != null))
+            EventHandler handler = m_moveEndHandler;
+            if (handler != null)
             {
-                handler0(value0, value1);
+                handler(sender, e);
             }
         }
 
@@ -321,12 +321,12 @@ namespace FenbeTro.CLR
                 m_closeButtonClickedHandler = (EventHandler)System.Delegate.Remove(m_closeButtonClickedHandler, value);
             }
         }
-        protected void raise_CloseButtonClicked(object value0, EventArgs value1)
+        protected void raise_CloseButtonClicked(object sender, EventArgs e)
         {
-            EventHandler handler0 = m_closeButtonClickedHandler;
-            if ((handler0 != null))
+            EventHandler handler = m_closeButtonClickedHandler;
+            if (handler != null)
             {
-                handler0(value0, value1);
+                handler(sender, e);
             }
         }
         #endregion // Events
