@@ -412,19 +412,19 @@ namespace FenbeTro.CLR
         {
             get
             {
-                uint tmp = m_filesDownloaded;
-                uint tmp2 = m_filesTotal;
-                if (tmp != 0)
+                uint filesDownloaded = m_filesDownloaded;
+                uint filesTotal = m_filesTotal;
+                if (filesDownloaded != 0)
                 {
-                    if (tmp2 != 0)
+                    if (filesTotal != 0)
                     {
-                        if (tmp > tmp2)
+                        if (filesDownloaded > filesTotal)
                         {
                             return 100;
                         }
                         else
                         {
-                            return (int)((double)tmp / (double)tmp2 * 100.0);
+                            return (int)((double)filesDownloaded / (double)filesTotal * 100.0);
                         }
                     }
                 }

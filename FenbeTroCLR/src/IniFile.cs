@@ -150,13 +150,13 @@ namespace FenbeTro.CLR
             // bracket line becomes the new first section.
             m_sections.Clear();
 
-            StreamReader SW = null;
+            StreamReader reader = null;
             try
             {
-                SW = File.OpenText(file);
-                while(!SW.EndOfStream)
+                reader = File.OpenText(file);
+                while(!reader.EndOfStream)
                 {
-					line = SW.ReadLine();
+					line = reader.ReadLine();
 					trimmedLine = line;
 
                     // Ignoring comments of type: ;comment
@@ -205,11 +205,11 @@ namespace FenbeTro.CLR
                     lineNumber++;
                 }
                 this.m_sections.Add(currentSection);
-                SW.Close();
+                reader.Close();
             }
             catch(Exception e)
             {
-                if (SW != null) SW.Close();
+                if (reader != null) reader.Close();
                 // Parse errors thrown above also land here. Their message is kept only in the
                 // inner exception.
                 throw(new Exception("Parsing Error: Unknown Exception while parsing line# " + lineNumber + " in file " + file, e));

@@ -278,27 +278,27 @@ namespace Oblara.CLR
         {
             try
             {
-                MemoryStream my = new MemoryStream();
+                MemoryStream stream = new MemoryStream();
 
                 SimpleHTTP http = new SimpleHTTP();
 
                 http.Address = "www.mapoverviews.example";
-                http.downloadFile("/oblara/overviews/", m_filename, my);
+                http.downloadFile("/oblara/overviews/", m_filename, stream);
 
                 // An empty download leaves the image null instead of passing an empty stream to
                 // Image.FromStream, which would throw ArgumentException.
-                if (my.Length == 0)
+                if (stream.Length == 0)
                 {
                     m_image = null;
                 }
                 else
                 {
-                    m_image = Image.FromStream(my);
+                    m_image = Image.FromStream(stream);
                 }
 
                 // The image reads from its stream for as long as it lives, so the stream is closed
                 // only when no image was made.
-                if (m_image == null) my.Close();
+                if (m_image == null) stream.Close();
             }
             catch (Exception)
             {
@@ -309,23 +309,23 @@ namespace Oblara.CLR
         {
             try
             {
-                MemoryStream my = new MemoryStream();
+                MemoryStream stream = new MemoryStream();
 
                 SimpleHTTP http = new SimpleHTTP();
 
                 http.Address = "image.www.gametracker.com";
-                http.downloadFile("/images/maps/160x120/csgo/", m_filename, my);
+                http.downloadFile("/images/maps/160x120/csgo/", m_filename, stream);
 
-                if (my.Length == 0)
+                if (stream.Length == 0)
                 {
                     m_image = null;
                 }
                 else
                 {
-                    m_image = Image.FromStream(my);
+                    m_image = Image.FromStream(stream);
                 }
 
-                if (m_image == null) my.Close();
+                if (m_image == null) stream.Close();
             }
             catch (Exception)
             {
