@@ -117,8 +117,7 @@ public class AsyncStreamCopy: IDisposable
 				UInt64 kB = m_speedBps >> 10;
 				return kB.ToString() + " KB/s";
 			}
-			UInt64 B = m_speedBps;
-			return B.ToString() + " B/s";
+			return m_speedBps.ToString() + " B/s";
 		} }
 
 	public UInt64 Copied { get { return m_bytesCopied; } }
@@ -223,7 +222,7 @@ public class AsyncStreamCopy: IDisposable
 						// ETA is remaining bytes over speed: 10,000,000 left at 2,000,000 B/s
 						// gives 5 seconds.
 						if(m_size > 0 && m_speedBps > 0 && m_size > m_bytesCopied)
-							m_eta = (System.UInt64) ((Int64)(m_size - m_bytesCopied)) / m_speedBps;
+							m_eta = (m_size - m_bytesCopied) / m_speedBps;
 						else m_eta = 0;
 						bytesReadSinceLastTimer = 0;
 						timer.Reset();

@@ -436,8 +436,7 @@ namespace FenbeTro.CLR
         {
             get 
             {
-                int tmp = TotalProgress;
-                return tmp.ToString() + "%"; 
+                return TotalProgress.ToString() + "%"; 
             }
         }
         #endregion

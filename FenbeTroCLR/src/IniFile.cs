@@ -22,7 +22,7 @@ namespace FenbeTro.CLR
 
 		public virtual IEnumerator GetEnumerator()
 		{
-			return ((System.Collections.IEnumerator)(m_values.GetEnumerator()));
+			return m_values.GetEnumerator();
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ namespace FenbeTro.CLR
 
 		public virtual IEnumerator GetEnumerator()
 		{
-			return ((IEnumerator)(m_sections.GetEnumerator()));
+			return m_sections.GetEnumerator();
 		}
 
 		protected virtual void Dispose(bool disposing)

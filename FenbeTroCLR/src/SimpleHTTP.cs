@@ -56,10 +56,8 @@ namespace FenbeTro.CLR
                 HttpWebRequest req;
                 Stream resStream;
 
-				int port = m_port;
-				string addr = m_address;
 
-                req = (HttpWebRequest)WebRequest.Create(new Uri("http://" + addr + ":" + port.ToString() + remoteFolder + remoteFile));
+                req = (HttpWebRequest)WebRequest.Create(new Uri("http://" + m_address + ":" + m_port.ToString() + remoteFolder + remoteFile));
                 req.UserAgent = "Other";
                 
                 // The timeout is in milliseconds and covers GetResponse.
@@ -90,10 +88,8 @@ namespace FenbeTro.CLR
 			{
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
-				int port = m_port;
-				string addr = m_address;
 
-				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri("http://" + addr + ":" + port.ToString() + remoteFolder + remoteFile));
+				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri("http://" + m_address + ":" + m_port.ToString() + remoteFolder + remoteFile));
 				req.UserAgent = "Other";
 				req.Timeout=1000;
 				req.Credentials = (m_username != null && m_username != "") ? new NetworkCredential(m_username, m_password) : null;

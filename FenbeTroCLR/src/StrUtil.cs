@@ -79,7 +79,7 @@ namespace FenbeTro.CLR {
             }
 
             // Bytes
-            return bytes.ToString() + " B"; ;
+            return bytes.ToString() + " B";
         }
 
         /// <summary>
@@ -100,13 +100,13 @@ namespace FenbeTro.CLR {
             if (etaSec > 3600) {
 
                 hours = etaSec / 3600;
-                eta = etaSec - (UInt64)(hours * 3600);
+                eta = etaSec - hours * 3600;
             }
 
             // Eta is more than 1 minute ?
             if (eta > 60) {
                 minutes = eta / 60;
-                eta = eta - (UInt64)(minutes * 60);
+                eta = eta - minutes * 60;
             }
 
             //

@@ -62,10 +62,8 @@ namespace Oblara.CLR
 
         public void recalculateCRC()
         {
-            string path = m_path;
-
             // Assigned through the property so the hex text follows the new value.
-            CRC32 = FenbeTro.CLR.CRC32.calculate(path);
+            CRC32 = FenbeTro.CLR.CRC32.calculate(m_path);
         }
 
         public string Name

@@ -263,7 +263,6 @@ namespace Oblara.CLR
             nrate  = 0.0;
 
             rate      = 0.0;
-            int numRaters = 0;
 
             foreach (MapRater rater in m_list)
             {
@@ -282,8 +281,7 @@ namespace Oblara.CLR
                 // Example: 11/3 = 3.666… becomes "3.667".
                 m_rate = rate.ToString("F3");
                 // Equals total, because every rater in the list was counted.
-                numRaters = m_list.Count;
-                m_numRaters = numRaters.ToString();
+                m_numRaters = m_list.Count.ToString();
             }
             else
             {

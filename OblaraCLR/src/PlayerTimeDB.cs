@@ -208,7 +208,7 @@ namespace Oblara.CLR
         /// </summary>
         public virtual IEnumerator GetEnumerator2()
         {
-            return (IEnumerator)m_sessions.GetEnumerator();
+            return m_sessions.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -218,7 +218,7 @@ namespace Oblara.CLR
 
         public virtual IEnumerator<PlayerSession> GetEnumerator()
         {
-            return (IEnumerator<PlayerSession>)m_sessions.GetEnumerator();
+            return m_sessions.GetEnumerator();
         }
         #endregion
 

@@ -76,10 +76,7 @@ namespace Oblara.CLR
                 else if (pair.Key == "Group")
                     Group = pair.Value.StrValue;
                 else if (pair.Key == "LastEdited")
-                {
-                    string t = pair.Value.StrValue;
-                    m_lastEdited = t;
-                }
+                    m_lastEdited = pair.Value.StrValue;
                 else if (pair.Key == "Notes")
                     Notes = pair.Value.StrValue;
                 else if (pair.Key == "ExpireDate")
@@ -196,8 +193,7 @@ namespace Oblara.CLR
         /// </summary>
         public override string ToString()
         {
-            string steamid = m_steamID;
-            return m_name + " [" + steamid + "]";
+            return m_name + " [" + m_steamID + "]";
         }
     }
 }
